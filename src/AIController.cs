@@ -1,0 +1,36 @@
+using UnityEngine;
+using Photon.Pun;
+using ExitGames.Client.Photon;
+using Photon.Realtime;
+
+public class AIController : MonoBehaviourPunCallbacks
+{
+    public PlayerController selfPlayerController;
+    public Animator animator;
+    public CharacterController targetCharacter;
+    
+    void Start()
+    {
+        if(!photonView.IsMine)
+        { return; }
+        if (!(selfPlayerController.selfPlayer is Player))
+        {
+            animator.Play("AIIdle");
+        }
+        
+        
+    }
+
+    void Update()
+    {
+
+    }
+    public void AIIdle()
+    {
+    }
+    public void AIWarning()
+    {
+    }
+    
+    
+}
