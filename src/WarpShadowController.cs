@@ -37,7 +37,7 @@ public class WarpShadowController : CharacterController
             selfPlayerController.selfCharacterController.hp = hp;
 
         }
-        selfPlayer = changedProps.ContainsKey("SelfPlayer") ? (PlayerController.Player)changedProps["SelfPlayer"] : selfPlayer;
+        selfPlayer = changedProps.ContainsKey("SelfPlayer") ? (Photon.Realtime.Player)changedProps["SelfPlayer"] : selfPlayer;
         if (changedProps.ContainsKey("SpriteName"))
         {
             GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Image/" + (string)changedProps["SpriteName"]);
