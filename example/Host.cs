@@ -162,7 +162,7 @@ public class Host
                 lines.Add($"{Path(g)}: {text.text}");
             if (g.tag == "room") lines.Add($"{Path(g)}: room button");
             foreach (var image in g.GetComponents<Image>().Where(i => i.color != Color.white || i.sprite != null))
-                lines.Add($"{Path(g)}: image {image.color}{(image.sprite != null ? " " + image.sprite.name : "")}");
+                lines.Add($"{Path(g)}: image {image.color}{(image.sprite != null ? " " + image.sprite.name : "")} at {(Vector2)g.transform.position}");
             if (g.GetComponent<SpriteRenderer>() is SpriteRenderer sprite)
             {
                 string line = $"{Path(g)} at {g.transform.position}";

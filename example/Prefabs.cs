@@ -43,7 +43,7 @@ public static partial class Build
         Add<PhotonView>(gammaRay);
         Add<GammaRayController>(gammaRay, g => g.rayDamageInterval = 0.5f);
         Sprite(gammaRay, "GammaRay");
-        Add<CircleCollider2D>(gammaRay, c => { c.radius = 1; c.offset = new Vector2(2, 0); c.isTrigger = true; c.enabled = false; });
+        Add<CircleCollider2D>(gammaRay, c => { c.radius = 1; c.offset = new Vector2(1, 0); c.isTrigger = true; c.enabled = false; });
         AnimatorWith(gammaRay, Pulse("Fire", "GammaRayStart", 2f), State("Off", a => true, 0));
 
         var wideExplore = Prefab("WideExploreCircle");
@@ -72,7 +72,7 @@ public static partial class Build
             ["WarpDrive"] = Skill<WarpDrive>("WarpDrive", SkillTemplate.SkillType.Moving, 0, ""),
             ["WideExplore"] = Skill<WideExplore>("WideExplore", SkillTemplate.SkillType.Exploring, 0, "廣域探索"),
             ["GammaRay"] = Skill<GammaRay>("GammaRay", SkillTemplate.SkillType.Attack, 10, "伽馬射線"),
-            ["PathfinderShip"] = Skill<PathfinderShip>("PathfinderShip", SkillTemplate.SkillType.Unit, 10, "探路艦"),
+            ["PathfinderShip"] = Skill<PathfinderShip>("PathfinderShip", SkillTemplate.SkillType.Exploring, 10, "探路艦"),
         };
         skills["Railgun"].gameObject.AddComponent<AudioSource>();
         ((WarpDrive)skills["WarpDrive"]).jumpInterval = 3;

@@ -27,9 +27,17 @@ public class AIController : MonoBehaviourPunCallbacks
     }
     public void AIIdle()
     {
+        foreach (SkillTemplate skill in selfPlayerController.selfTechnologyTree.exploringTypeSkillList)
+        {
+            skill.OnAIPointerUpSkill();
+        }
     }
     public void AIWarning()
     {
+        foreach (SkillTemplate skill in selfPlayerController.selfTechnologyTree.attackTypeSkillList)
+        {
+            skill.OnAIPointerUpSkill();
+        }
     }
     
     
