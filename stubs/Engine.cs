@@ -47,7 +47,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         public string tag = "Untagged";
-        internal bool activeSelf = true;
+        public bool activeSelf { get; internal set; } = true;
         internal readonly List<Component> components = new List<Component>();
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
@@ -211,9 +211,15 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var g in objects) g.destroyed = true;
-            objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); Physics2D.pairs.Clear();
+            Unload();
+            destroyQueue.Clear();
             pendingScene = null; Time.time = 0;
+        }
+
+        static void Unload()
+        {
+            foreach (var g in objects) foreach (Object o in g.components.Prepend<Object>(g)) o.destroyed = true;
+            objects.Clear(); coroutines.Clear(); Physics2D.pairs.Clear();
         }
 
         public static void Frame()
@@ -238,8 +244,7 @@ namespace UnityEngine
             {
                 sceneName = pendingScene;
                 pendingScene = null;
-                foreach (var g in objects) g.destroyed = true;
-                objects.Clear(); coroutines.Clear(); Physics2D.pairs.Clear();
+                Unload();
                 scenes[sceneName]();
             }
         }
