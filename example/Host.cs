@@ -33,15 +33,15 @@ public class Host
     {
         int index = 0, hash = name.LastIndexOf('#');
         if (hash > 0) { index = int.Parse(name.Substring(hash + 1)) - 1; name = name.Substring(0, hash); }
-        var all = Engine.LiveObjects().Where(g => g.name == name).ToList();
-        if (all.Count == 0) all = Engine.LiveObjects().Where(g => g.name == name + "(Clone)").ToList();
+        var all = Engine.LiveObjects().Where(g => g.name == name).OrderBy(g => !Shown(g)).ToList();
+        if (all.Count == 0) all = Engine.LiveObjects().Where(g => g.name == name + "(Clone)").OrderBy(g => !Shown(g)).ToList();
         return index < all.Count ? all[index] : throw new ArgumentException("no object " + name);
     }
 
     static void Send<T>(GameObject target, Action<T> call) where T : class
     {
         foreach (var handler in target.GetComponents<T>())
-            call(handler);
+            Engine.Guard(() => call(handler));
     }
 
     static PointerEventData Pointer() => new PointerEventData { position = Input.mousePosition };

@@ -33,7 +33,7 @@ public class GammaRay : SkillTemplate
     {
         if (selfPlayerController.metalCount >= metalCost)
         {
-            attackVector = (selfPlayerController.aiController.targetCharacter.transform.position - selfPlayerController.selfCharacterController.transform.position).normalized;
+            attackVector = (selfPlayerController.aiController.targetCharacter.transform.position - selfPlayerController.selfCharacterObject.transform.position).normalized;
             attackDirectionObject.transform.right = attackVector;
             skillEntity.GetComponent<Animator>().SetTrigger("GammaRayStart");
 

@@ -211,6 +211,7 @@ namespace UnityEngine
         readonly HashSet<string> triggers = new HashSet<string>();
         readonly Dictionary<int, AnimatorState> current = new Dictionary<int, AnimatorState>();
         readonly Dictionary<int, float> timeInState = new Dictionary<int, float>();
+        readonly Dictionary<int, bool> oneShot = new Dictionary<int, bool>(); // a state a trigger started plays to its end
         string playRequest;
 
         public void SetBool(string name, bool value) => parameters[name] = value;
@@ -233,7 +234,7 @@ namespace UnityEngine
             foreach (int layer in states.Select(s => s.layer).Distinct().ToList())
             {
                 current.TryGetValue(layer, out var state);
-                var chosen = played != null && played.layer == layer ? played
+                var chosen = played != null && played.layer == layer ? played : oneShot.GetValueOrDefault(layer) ? state
                     : states.FirstOrDefault(s => s.layer == layer && s.condition != null && s.condition(this)) ?? state;
                 if (chosen != state) { Exit(state); Enter(chosen); continue; }
                 if (state == null) continue;
@@ -254,7 +255,7 @@ namespace UnityEngine
             if (state == null || destroyed) return;
             current[state.layer] = state;
             timeInState[state.layer] = 0;
-            triggers.RemoveWhere(t => state.condition != null && Spends(state, t));
+            oneShot[state.layer] = triggers.RemoveWhere(t => state.condition != null && Spends(state, t)) > 0 && state.length > 0;
             state.clip?.Invoke(this, true);
             foreach (var b in state.behaviours) b.OnStateEnter(this, new AnimatorStateInfo { name = state.name }, state.layer);
         }

@@ -270,7 +270,7 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
-        internal static void Guard(Action action)
+        public static void Guard(Action action)
         {
             try { action(); }
             catch (Exception e) { while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException; Debug.LogError(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault(l => !l.Contains(" System.") && !l.Contains(" MySql."))?.Trim()); }
