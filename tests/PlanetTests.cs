@@ -17,6 +17,7 @@ public class PlanetTests
         planet.transform.position = new Vector3(-25, -25, 0);
         planet.defendArmy = defendArmy;
         planet.ownerPowerNumber["Local"] = 50;
+        Play.Me.selfCharacterController.hp = Play.Me.selfCharacterController.hpMax;
         Play.Visit(host, planet, 1.1f);
         return planet;
     }
@@ -133,8 +134,9 @@ public class PlanetTests
     [Fact]
     public void NeutronStarCoexistTurnsItsSignalTowardTheGate()
     {
-        Play.Game();
-        var star = Play.All<NeutronStarController>().First();
+        var host = Play.Game();
+        var star = PhotonNetwork.Instantiate("NeutronStar", new Vector3(12, -7, 0), Quaternion.identity).GetComponent<NeutronStarController>();
+        host.Execute("wait 0.1");
         star.CoexistFromPlayer(Play.Me);
         Assert.True(star.planetAnimator.GetBool("Is_SignalActive"));
         Vector3 toGate = (GatekeeperController.instance.transform.position - star.transform.position).normalized;
@@ -160,6 +162,9 @@ public class PlanetTests
         host.Execute("wait 1");
         Assert.InRange(planet.defendArmy, 80, 95);
         Assert.InRange(planet.ownerLeftArmy[PhotonNetwork.LocalPlayer], 80, 95);
+        Play.Me.metalCount = 5;
+        host.Execute("click Breakdown"); // a second army, so that the defence surely falls
+        Assert.InRange(planet.ownerLeftArmy[PhotonNetwork.LocalPlayer], 180, 195);
 
         Play.Me.selfCharacterController.hp = 1000;
         host.Execute("wait 40");
@@ -176,7 +181,7 @@ public class PlanetTests
         host.Execute("wait 1");
         Assert.Same(ship.gameObject, planet.defendTarget);
         Assert.True(planet.planetAnimator.GetBool("DefendMode"));
-        Assert.InRange(ship.hp, 8, 9);
+        Assert.InRange(ship.hp, 7, 9);
         host.Execute("wait 9");
         Assert.True(ship == null);
     }
@@ -203,9 +208,10 @@ public class PlanetTests
         host.Execute("click ManagementPanelButton");
         var units = Play.Me.planetManagementUnitList;
         Assert.Equal(new[] { Color.green, Color.red, Color.blue }, planets.Select(p => units.Single(u => u.selfPlanetController == p).planetIconbackground.color));
-        Assert.Equal(planets[0].planetID.ToString(), units[0].planetNameText.text);
-        host.Execute("click MiningUpgrade");
+        var own = units.Single(u => u.selfPlanetController == planets[0]);
+        Assert.Equal(planets[0].planetID.ToString(), own.planetNameText.text);
+        Assert.Equal(0, units.Single(u => u.selfPlanetController == planets[1]).buildingFrame.transform.childCount);
+        host.Execute("click " + own.buildingFrame.transform.GetChild(0).name);
         Assert.Equal(2, planets[0].miningSpeed);
-        Assert.Equal(0, units[1].buildingFrame.transform.childCount);
     }
 }

@@ -10,6 +10,9 @@ static class Play
         var host = new Host();
         host.Execute("click " + button);
         host.Execute("wait 5");
+        if (PlayerController.playerPair.TryGetValue("AIplayer:0", out var ai))
+            ai.aiController.animator.enabled = false; // the AI gatekeeper stops exploring and firing: only what a test does happens
+        host.Execute("wait 3"); // rays and bullets already fired are over
         return host;
     }
 

@@ -12,13 +12,14 @@ public class SkillTests
     static TechnologyTemplate Tech(string name) => Host.Find(name + "Technology").GetComponent<TechnologyTemplate>();
     static Color Colour(string name) => Tech(name).GetComponent<Image>().color;
 
-    // Planets moved off, the ship far from the gatekeeper, panel 2 open, technologies clicked in order.
+    // Planets moved off, the ship far from the gatekeeper and repaired, panel 2 open, technologies clicked in order.
     static Host Game(params string[] technologies)
     {
         var host = Play.Game();
         int i = 0;
         foreach (var p in Play.All<PlanetController>()) p.transform.position = new Vector3(100 + 10 * i++, 100, 0);
         Me.selfCharacterObject.transform.position = new Vector3(-22, 22, 0);
+        Me.selfCharacterController.hp = Me.selfCharacterController.hpMax;
         host.Execute("click TechnologyPanelButton");
         foreach (var t in technologies) host.Execute($"click {t}Technology");
         return host;
@@ -105,6 +106,8 @@ public class SkillTests
         Assert.DoesNotContain("Description", Host.Show(""));
     }
 
+    static BulletController[] Ours() => Play.All<BulletController>().Where(b => b.selfPlayer == Photon.Pun.PhotonNetwork.LocalPlayer).ToArray();
+
     [Fact]
     public void RailgunShootsForOneMetal()
     {
@@ -112,10 +115,10 @@ public class SkillTests
         Bind(host, "Railgun");
         Me.metalCount = 2;
         Fire(host);
-        Assert.Equal((Vector3.right, 1), (Assert.Single(Play.All<BulletController>()).attackVector, Me.metalCount));
+        Assert.Equal((Vector3.right, 1), (Assert.Single(Ours()).attackVector, Me.metalCount));
         Me.metalCount = 0;
         Fire(host);
-        Assert.Single(Play.All<BulletController>());
+        Assert.Single(Ours());
     }
 
     [Fact]
