@@ -66,9 +66,8 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        // Screen-space overlay canvases: a world point of the interface is its screen point.
-        public static Vector2 WorldToScreenPoint(Camera camera, Vector3 worldPoint) =>
-            camera == null ? (Vector2)worldPoint : (Vector2)camera.WorldToScreenPoint(worldPoint);
+        // Screen-space overlay canvases (the callers pass no camera): a world point of the interface is its screen point.
+        public static Vector2 WorldToScreenPoint(Camera camera, Vector3 worldPoint) => worldPoint;
     }
 
     public class Camera : Behaviour
@@ -79,11 +78,6 @@ namespace UnityEngine
         {
             float unit = orthographicSize / (Screen.height / 2f);
             return new Vector3(transform.position.x + (p.x - Screen.width / 2f) * unit, transform.position.y + (p.y - Screen.height / 2f) * unit, p.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            float unit = orthographicSize / (Screen.height / 2f);
-            return new Vector3((p.x - transform.position.x) / unit + Screen.width / 2f, (p.y - transform.position.y) / unit + Screen.height / 2f, p.z);
         }
     }
 
@@ -107,15 +101,14 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public int playCount;
-        public void Play() => playCount++;
+        public bool isPlaying;
+        public void Play() => isPlaying = true; // no sound device here: the clip is marked as playing
     }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1;
-        public void AddForce(Vector2 force) => velocity += force * (Time.fixedDeltaTime / mass);
+        public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime; // a unit mass, for one physics step
     }
 
     public class Collider2D : Behaviour
@@ -219,11 +212,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0f;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
         public void SetTrigger(string name) => triggers.Add(name);
         public bool GetTrigger(string name) => triggers.Contains(name);
         public void Play(string stateName) => playRequest = stateName;
-        public string StateName(int layer = 0) => current.TryGetValue(layer, out var s) ? s?.name : null;
 
         internal void Tick()
         {

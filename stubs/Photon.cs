@@ -107,7 +107,6 @@ namespace Photon.Pun
         readonly List<object> data = new List<object>();
         int next;
         public bool IsWriting { get; internal set; }
-        public bool IsReading => !IsWriting;
         public void SendNext(object value) => data.Add(value);
         public object ReceiveNext() => data[next++];
     }
@@ -156,7 +155,6 @@ namespace Photon.Pun
         public virtual void OnConnectedToMaster() { }
         public virtual void OnJoinedLobby() { }
         public virtual void OnJoinedRoom() { }
-        public virtual void OnCreatedRoom() { }
         public virtual void OnRoomListUpdate(List<RoomInfo> roomList) { }
     }
 
@@ -225,7 +223,6 @@ namespace Photon.Pun
             var room = new Room { Name = string.IsNullOrEmpty(roomName) ? "Room" + (rooms.Count + 1) : roomName };
             rooms.Add(room);
             Enter(room);
-            Callback(c => c.OnCreatedRoom());
             return true;
         }
 
