@@ -58,8 +58,7 @@ public static partial class Build
         Sprite(warpShadow, "Mothership");
 
         var pathfinder = Character<PathfinderShipController>(Prefab("PathfinderShip", "Character"), "PathfinderShip", 8, 3, 0.4f, false);
-        Collider(Node("WarningRange", pathfinder.transform), 6, true);
-        Add<CharacterWarningRangeController>(pathfinder.transform.GetChild(pathfinder.transform.childCount - 1).gameObject).selfCharacterController = pathfinder;
+        WarningRange(pathfinder, 6);
 
         var drone = Character<ScoutDroneController>(Prefab("ScoutDrone"), "ScoutDrone", 6, 1, 0.3f, true);
         drone.warningUIPrefab = warningUI.GetComponent<WarningUIController>();
@@ -295,8 +294,13 @@ public static partial class Build
         player.selfCharacterObject = character.gameObject;
         player.selfCharacterController = character;
         player.clientCamera = character.characterCamera;
+        WarningRange(character, 5);
+    }
+
+    static void WarningRange(CharacterController character, float radius)
+    {
         var range = Node("WarningRange", character.transform);
-        Collider(range, 5, true);
+        Collider(range, radius, true);
         Add<CharacterWarningRangeController>(range).selfCharacterController = character;
     }
 }
