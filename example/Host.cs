@@ -23,6 +23,8 @@ public class Host
         PhotonNetwork.Reset();
         PlayerController.playerPair.Clear();
         Build.Game();
+        Engine.frameHooks.RemoveAll(hook => hook.Target is Host);
+        Engine.frameHooks.Add(Rehover);
         Engine.pendingScene = "StartScene";
         Engine.Frame();
     }
@@ -46,9 +48,19 @@ public class Host
 
     static PointerEventData Pointer() => new PointerEventData { position = Input.mousePosition };
 
+    /// <summary>As the event system does under a resting pointer: when the hovered object is gone, the new one of its name under its parent gets the enter.</summary>
+    void Rehover()
+    {
+        if (hovered is null || hovered != null) return; // nothing hovered, or it is still there
+        var parent = hovered.transform.parent;
+        hovered = Engine.LiveObjects().FirstOrDefault(g => g.name == hovered.name && g.transform.parent == parent);
+        if (hovered != null) Send<IPointerEnterHandler>(hovered, h => h.OnPointerEnter(Pointer()));
+    }
+
     /// <summary>Runs one command line and returns what it prints.</summary>
     public string Execute(string line)
     {
+        Rehover(); // the next frame's first pass comes before the typed line: what was rebuilt on the last frame is hovered when shown
         var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
         string output = "";
@@ -154,6 +166,8 @@ public class Host
     public static string Show(string filter)
     {
         var lines = new List<string> { $"scene {Engine.sceneName}, time {Time.time:F1}" };
+        var view = Engine.LiveObjects().SelectMany(g => g.GetComponents<Camera>()).LastOrDefault(c => c.enabled); // the player's own camera draws over the scene's
+        if (view != null) lines.Add($"{Path(view.gameObject)}: camera at {view.transform.position} size {view.orthographicSize}");
         foreach (var g in Engine.LiveObjects().Where(Shown))
         {
             foreach (var text in g.GetComponents<TMP_Text>().Where(t => t.enabled && t.text != ""))
@@ -167,7 +181,12 @@ public class Host
             {
                 string line = $"{Path(g)} at {g.transform.position}";
                 if (g.GetComponent<CharacterController>() is CharacterController c) line += $" hp {c.hp}/{c.hpMax}";
-                if (g.GetComponent<PlanetController>() is PlanetController p) line += $" planet {p.planetID} hp {p.hp}/{p.hpMax} owner {p.ownerPlayer} metal {p.metalCount}";
+                if (g.GetComponent<PlanetController>() is PlanetController p)
+                {
+                    line += $" planet {p.planetID} hp {p.hp}/{p.hpMax} owner {p.ownerPlayer} metal {p.metalCount}";
+                    var signal = p.attackDirectionObject.transform.right;
+                    if (p.planetAnimator.GetBool("Is_SignalActive")) line += $" signal {Math.Atan2(signal.y, signal.x) * 180 / Math.PI:F0}°";
+                }
                 lines.Add(line);
             }
         }

@@ -118,7 +118,8 @@ public static partial class Build
         var aiController = Add<AIController>(ai);
         aiController.selfPlayerController = gatePlayer.GetComponent<PlayerController>();
         aiController.animator = AnimatorWith(ai,
-            State("AIWarning", a => a.GetBool("Is_foundTargetCharacter"), 3f, enter: new[] { "AIWarning" }),
+            State("AIWarning", a => a.GetBool("Is_foundTargetCharacter") && (a.GetCurrentAnimatorStateInfo(0).IsName("AIIdle")
+                || a.GetCurrentAnimatorStateInfo(0).IsName("AIWarning")), 3f, enter: new[] { "AIWarning" }),
             State("AIIdle", null, 20f, enter: new[] { "AIIdle" }));
         gatePlayer.GetComponent<PlayerController>().aiController = aiController;
     }

@@ -172,7 +172,11 @@ namespace UnityEngine
         }
     }
 
-    public struct AnimatorStateInfo { public string name; }
+    public struct AnimatorStateInfo
+    {
+        public string name;
+        public bool IsName(string name) => this.name == name;
+    }
 
     public class StateMachineBehaviour : ScriptableObject
     {
@@ -215,6 +219,7 @@ namespace UnityEngine
         public void SetTrigger(string name) => triggers.Add(name);
         public bool GetTrigger(string name) => triggers.Contains(name);
         public void Play(string stateName) => playRequest = stateName;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = current.GetValueOrDefault(layerIndex)?.name };
 
         internal void Tick()
         {

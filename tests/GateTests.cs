@@ -136,6 +136,20 @@ public class GateTests
         }
     }
 
+    // J17 rule: the AI runs for the computer gatekeeper alone; a human gatekeeper's pathfinder that finds a ship fires nothing
+    [Fact]
+    public void HumanGatekeepersFoundTargetFiresNothing()
+    {
+        var host = Play.Game("JoinTestAsGatekeeper");
+        foreach (var planet in Play.All<PlanetController>()) planet.transform.position += new Vector3(1000, 0, 0);
+        foreach (var command in new[] { "click TechnologyPanelButton", "remote bob -5 0", "down PathfinderShipSkill", "drag 1400 200", "up",
+            "down InputButton1", "drag 960 1000", "up", "wait 7" })
+            host.Execute(command); // the pathfinder ship goes out beside the gate and finds bob
+        var bob = PlayerController.playerPair[PhotonNetwork.PlayerList.Single(p => p.NickName == "bob")].selfCharacterController;
+        Assert.True(Play.Me.aiController.animator.GetBool("Is_foundTargetCharacter"));
+        Assert.Equal((90, bob.hpMax), (Play.Me.metalCount, bob.hp));
+    }
+
     // J18: a remote player joins; its ship is its own, and the local railgun hits this copy
     [Fact]
     public void RemotePlayerJoinsAndRailgunHitsIt()
