@@ -166,7 +166,7 @@ public class Host
     public static string Show(string filter)
     {
         var lines = new List<string> { $"scene {Engine.sceneName}, time {Time.time:F1}" };
-        var view = Engine.LiveObjects().SelectMany(g => g.GetComponents<Camera>()).LastOrDefault(c => c.enabled); // the player's own camera draws over the scene's
+        var view = UnityEngine.Object.FindObjectsOfType<Camera>().LastOrDefault(c => c.enabled); // the player's own camera draws over the scene's
         if (view != null) lines.Add($"{Path(view.gameObject)}: camera at {view.transform.position} size {view.orthographicSize}");
         foreach (var g in Engine.LiveObjects().Where(Shown))
         {

@@ -15,10 +15,10 @@ public class GateTests
         return lines;
     }
 
-    static PlayerController Bob(Host host)
+    static PlayerController Bob(Host host, string at = "5 5")
     {
         foreach (var planet in Play.All<PlanetController>()) planet.transform.position += new Vector3(1000, 0, 0); // none shoots bob
-        host.Execute("remote bob 5 5");
+        host.Execute("remote bob " + at);
         return PlayerController.playerPair[PhotonNetwork.PlayerList.Single(p => p.NickName == "bob")];
     }
 
@@ -141,11 +141,10 @@ public class GateTests
     public void HumanGatekeepersFoundTargetFiresNothing()
     {
         var host = Play.Game("JoinTestAsGatekeeper");
-        foreach (var planet in Play.All<PlanetController>()) planet.transform.position += new Vector3(1000, 0, 0);
-        foreach (var command in new[] { "click TechnologyPanelButton", "remote bob -5 0", "down PathfinderShipSkill", "drag 1400 200", "up",
+        var bob = Bob(host, "-5 0").selfCharacterController;
+        foreach (var command in new[] { "click TechnologyPanelButton", "down PathfinderShipSkill", "drag 1400 200", "up",
             "down InputButton1", "drag 960 1000", "up", "wait 7" })
             host.Execute(command); // the pathfinder ship goes out beside the gate and finds bob
-        var bob = PlayerController.playerPair[PhotonNetwork.PlayerList.Single(p => p.NickName == "bob")].selfCharacterController;
         Assert.True(Play.Me.aiController.animator.GetBool("Is_foundTargetCharacter"));
         Assert.Equal((90, bob.hpMax), (Play.Me.metalCount, bob.hp));
     }
