@@ -125,7 +125,7 @@ public class GameSceneManager : MonoBehaviourPunCallbacks
         for (int i = 0; i < 3; i++)
         {
             Vector2 circle= Random.insideUnitCircle * Random.Range(0, spawnGatekeeper.cameraRange);
-            Vector3 spawnVector = new Vector3(circle.x,circle.y,0);
+            Vector3 spawnVector = new Vector3(x + circle.x, y + circle.y, 0);
             GameObject spawnPlanet = PhotonNetwork.Instantiate("Planet", spawnVector, Quaternion.identity);
             PlanetController spawnPlanetController = spawnPlanet.GetComponent<PlanetController>();
         }        

@@ -26,7 +26,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
     public int miningSpeed;
     public float defendRatio;
     public float defendArmy;
-    public object ownerPlayer;//Player or string
+    public object ownerPlayer = "Local";//Player or string
     public PlayerController selfPlayerController;
     public TextMeshPro controllerNameText;
 
@@ -71,7 +71,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
             planetAnimator.SetBool("DestroyMode", hp <= 0 ? true : false);
             planetAnimator.SetBool("WarningMode", defendArmy > 0 ? true : false);
 
-            object nextOwner = null;
+            object nextOwner = "Local";
             float nextOwnerPower = 0;
             float allPlayerPower = 0;
 
@@ -85,7 +85,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
                 }
             }
 
-            object theOwnerPlayer = ownerPowerNumber[nextOwner] >= allPlayerPower / 2 ? nextOwner : null;
+            object theOwnerPlayer = nextOwnerPower >= allPlayerPower / 2 ? nextOwner : "Local";
 
             if (ownerPlayer != theOwnerPlayer)
                 ownerPlayer = theOwnerPlayer;
@@ -274,7 +274,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
         if (changedProps.ContainsKey("ownerPlayer"))
         {
             ownerPlayer = changedProps["ownerPlayer"];
-            selfPlayerController = ownerPlayer is Player ? PlayerController.playerPair[ownerPlayer] : null;
+            selfPlayerController = !ownerPlayer.Equals("Local") ? PlayerController.playerPair[ownerPlayer] : null;
         }
 
         if (PlayerController.playerPair[PhotonNetwork.LocalPlayer].targetPlanet == this)

@@ -32,7 +32,7 @@ public class StartSceneManager : Photon.Pun.MonoBehaviourPunCallbacks
         mysql.Open();
         MySqlCommand cmd = new MySqlCommand("select*from user where account=@account and password=@password", mysql);
         cmd.Parameters.AddWithValue("account", playerAccountInputField.text);
-        cmd.Parameters.AddWithValue("password", playerPasswordInputField.text);
+        cmd.Parameters.AddWithValue("password", Tool.HashPassword(playerAccountInputField.text, playerPasswordInputField.text));
         var result = cmd.ExecuteReader();
 
         if (result.Read())
@@ -49,7 +49,7 @@ public class StartSceneManager : Photon.Pun.MonoBehaviourPunCallbacks
         mysql.Open();
         MySqlCommand cmd = new MySqlCommand("insert into user set account=@account, password=@password, recentScore1=0,recentScore2=0,recentScore3=0,recentScore4=0,recentScore5=0", mysql);
         cmd.Parameters.AddWithValue("account", playerAccountInputField.text);
-        cmd.Parameters.AddWithValue("password", playerPasswordInputField.text);
+        cmd.Parameters.AddWithValue("password", Tool.HashPassword(playerAccountInputField.text, playerPasswordInputField.text));
         cmd.ExecuteNonQuery();
         actionTipsText.text = "sucess to create account:" + playerAccountInputField.text;
 

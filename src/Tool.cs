@@ -28,6 +28,12 @@ public class Tool
     {
         return new MySqlConnection("server=127.0.0.1;port=3306;database=user;user=root;password=password;allowuservariables=true");
     }
+    public static string HashPassword(string account, string password)
+    {
+        //PBKDF2 salted with the account, so that no password is kept in plain text
+        return System.Convert.ToBase64String(System.Security.Cryptography.Rfc2898DeriveBytes.Pbkdf2(
+            password, System.Text.Encoding.UTF8.GetBytes("user:" + account), 600000, System.Security.Cryptography.HashAlgorithmName.SHA256, 32));
+    }
     public static bool IsRectTransformOverlap(GameObject objectA, GameObject objectB)
     {
         

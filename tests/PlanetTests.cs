@@ -129,6 +129,18 @@ public class PlanetTests
             planet.UpdatePlanetAttribute();
             Assert.Equal(owner, planet.ownerPlayer);
         }
+
+        // no majority, or no power yet: the planet is nobody's, and a planet that has no owner yet mines for nobody
+        foreach (var power in new[] { new Dictionary<object, float> { ["Local"] = 50, [me] = 100, ["AIplayer:0"] = 100 }, new Dictionary<object, float>() })
+        {
+            planet.ownerPowerNumber = power;
+            planet.UpdatePlanetAttribute();
+            Assert.Equal("Local", planet.ownerPlayer);
+        }
+        var fresh = PhotonNetwork.Instantiate("Planet", Vector3.zero, Quaternion.identity).GetComponent<PlanetController>();
+        fresh.metalCount = 10;
+        fresh.ProduceResource();
+        Assert.Equal(10, fresh.metalCount);
     }
 
     [Fact]

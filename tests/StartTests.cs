@@ -40,7 +40,7 @@ public class StartTests
         command.Parameters.AddWithValue("account", account);
         using var reader = command.ExecuteReader();
         Assert.True(reader.Read());
-        Assert.Equal("pw", reader.GetString("password"));
+        Assert.NotEqual("pw", reader.GetString("password")); // kept hashed, not in plain text
         Assert.All(Enumerable.Range(1, 5), i => Assert.Equal(0, reader.GetInt32("recentScore" + i)));
     }
 
