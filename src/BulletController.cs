@@ -34,13 +34,13 @@ public class BulletController : MonoBehaviourPunCallbacks
         if (!photonView.IsMine)
         { return; }
         transform.GetComponent<Rigidbody2D>().AddForce(attackVector*speed);
-        StartCoroutine(Surviek(existTime));
+        StartCoroutine(Survive(existTime));
         
 
     }
 
 
-    IEnumerator Surviek(float time)
+    IEnumerator Survive(float time)
     {
         yield return new WaitForSeconds(time);
         PhotonNetwork.Destroy(this.gameObject);

@@ -48,11 +48,11 @@ public class GatekeeperController : CharacterController
     public void ExecuteAction()
     {
 
-        Vector3 targerVector = (Vector3)selfPlayerController.inputVector * speed * Time.deltaTime;
+        Vector3 moveVector = (Vector3)selfPlayerController.inputVector * speed * Time.deltaTime;
 
         Vector3 selfPosition = new Vector3(transform.position.x, transform.position.y, characterCamera.transform.position.z);//calculate self position
 
-        Vector3 target = characterCamera.transform.position + targerVector;// calculate target position
+        Vector3 target = characterCamera.transform.position + moveVector;// calculate target position
 
         characterCamera.transform.position = selfPosition + Vector3.ClampMagnitude((target - selfPosition), cameraRange);//limit move range
 

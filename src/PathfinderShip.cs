@@ -5,9 +5,9 @@ using TMPro;
 using Photon.Pun;
 public class PathfinderShip : SkillTemplate
 {
-    public Camera rowPlayerCamera;
+    public Camera originalPlayerCamera;
 
-    public CharacterController rowCharacterController;
+    public CharacterController originalCharacterController;
 
     public Vector3 arrivedPosition;
     public override void OnPointerUpSkill()
@@ -15,7 +15,7 @@ public class PathfinderShip : SkillTemplate
         base.OnPointerUpSkill();
         selfPlayerController.clientCamera.enabled = false;
         selfPlayerController.selfCharacterController.isControl = false;
-        if (rowCharacterController == null)
+        if (originalCharacterController == null)
         {
             if (selfPlayerController.metalCount >= metalCost)
             {
@@ -24,19 +24,19 @@ public class PathfinderShip : SkillTemplate
                 PathfinderShipController cloneShipController = pathfinderShip_clone.GetComponent<PathfinderShipController>();
                 Tool.RpcUploadInfo(cloneShipController.photonView, "RpcCharacterChange", "SelfPlayer", selfPlayerController.selfPlayer);
 
-                rowPlayerCamera = selfPlayerController.clientCamera;
+                originalPlayerCamera = selfPlayerController.clientCamera;
                 selfPlayerController.clientCamera = cloneShipController.characterCamera;
-                rowCharacterController = selfPlayerController.selfCharacterController;
+                originalCharacterController = selfPlayerController.selfCharacterController;
                 selfPlayerController.selfCharacterController = cloneShipController;
             }
         }
         else
         { 
             PhotonNetwork.Destroy(selfPlayerController.selfCharacterController.gameObject);
-            selfPlayerController.clientCamera = rowPlayerCamera;
-            rowPlayerCamera = null;
-            selfPlayerController.selfCharacterController = rowCharacterController;
-            rowCharacterController = null;
+            selfPlayerController.clientCamera = originalPlayerCamera;
+            originalPlayerCamera = null;
+            selfPlayerController.selfCharacterController = originalCharacterController;
+            originalCharacterController = null;
         }
         selfPlayerController.clientCamera.enabled = true;
         selfPlayerController.selfCharacterController.isControl = true;
@@ -45,7 +45,7 @@ public class PathfinderShip : SkillTemplate
     public override void OnAIPointerUpSkill()
     {
         selfPlayerController.selfCharacterController.isControl = false;
-        if (rowCharacterController == null)
+        if (originalCharacterController == null)
         {
             if (selfPlayerController.metalCount >= metalCost)
             {
@@ -54,7 +54,7 @@ public class PathfinderShip : SkillTemplate
                 PathfinderShipController cloneShipController = pathfinderShip_clone.GetComponent<PathfinderShipController>();
                 Tool.RpcUploadInfo(cloneShipController.photonView, "RpcCharacterChange", "SelfPlayer", selfPlayerController.selfPlayer);
 
-                rowCharacterController = selfPlayerController.selfCharacterController;
+                originalCharacterController = selfPlayerController.selfCharacterController;
                 selfPlayerController.selfCharacterController = cloneShipController;
 
                 selfPlayerController.inputVector = UnityEngine.Random.insideUnitCircle.normalized;
@@ -64,8 +64,8 @@ public class PathfinderShip : SkillTemplate
         else
         {
             PhotonNetwork.Destroy(selfPlayerController.selfCharacterController.gameObject);
-            selfPlayerController.selfCharacterController = rowCharacterController;
-            rowCharacterController = null;
+            selfPlayerController.selfCharacterController = originalCharacterController;
+            originalCharacterController = null;
             selfPlayerController.inputVector = Vector2.zero;
         }
         selfPlayerController.selfCharacterController.isControl = true;

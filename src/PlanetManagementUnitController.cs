@@ -22,9 +22,9 @@ public class PlanetManagementUnitController : MonoBehaviour
 
         if (selfPlanetController.ownerPlayer == selfPlayerController.selfPlayer)//己方
         {
-            for (int i = 0; i < selfPlayerController.selfTechnologyTree.planetBuildinglList.Count; i++)
+            for (int i = 0; i < selfPlayerController.selfTechnologyTree.planetBuildingList.Count; i++)
             {
-                PlanetBuildingTemplate newObject = Instantiate(selfPlayerController.selfTechnologyTree.planetBuildinglList[i], buildingFrame.transform);
+                PlanetBuildingTemplate newObject = Instantiate(selfPlayerController.selfTechnologyTree.planetBuildingList[i], buildingFrame.transform);
                 newObject.selfPlanetController = selfPlanetController;
                 newObject.transform.localPosition += new Vector3(i * 20, 0, 0);
             }

@@ -268,15 +268,15 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
 
 						if (unit.Key is Photon.Realtime.Player)//这是除开local以外的能源数据读取
 						{
-							Photon.Realtime.Player obj = (unit.Key as Photon.Realtime.Player);
+							Photon.Realtime.Player player = (unit.Key as Photon.Realtime.Player);
 
-							Color objColor = playerPair[obj].powerColor;
-							powerRatioBarIndividual.GetComponent<Image>().color = objColor;
-							powerRatioBarIndividual.owner = obj;
-							powerRatioBarIndividual.name = obj.NickName;
+							Color playerColor = playerPair[player].powerColor;
+							powerRatioBarIndividual.GetComponent<Image>().color = playerColor;
+							powerRatioBarIndividual.owner = player;
+							powerRatioBarIndividual.name = player.NickName;
 
 							planetPowerPercentText.text += string.Format(
-									"<color=#{0}>{1}({2}%)</color>", ColorUtility.ToHtmlStringRGB(objColor), obj.NickName, (int)(unit.Value / sumPower * 100f)
+									"<color=#{0}>{1}({2}%)</color>", ColorUtility.ToHtmlStringRGB(playerColor), player.NickName, (int)(unit.Value / sumPower * 100f)
 								);
 						}
 						else//Local
@@ -399,12 +399,12 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
 		}
 		else//others
 		{
-			var reciveColor = (Vector3)stream.ReceiveNext();
+			var receiveColor = (Vector3)stream.ReceiveNext();
 			metalCount = (int)stream.ReceiveNext();
 			gasCount = (int)stream.ReceiveNext();
 			nuclearCount = (int)stream.ReceiveNext();
 
-			Color syncColorData = new Color(reciveColor.x, reciveColor.y, reciveColor.z);
+			Color syncColorData = new Color(receiveColor.x, receiveColor.y, receiveColor.z);
 
 			if (powerColor != syncColorData)
 			{

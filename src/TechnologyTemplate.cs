@@ -57,7 +57,7 @@ public class TechnologyTemplate : MonoBehaviour, IPointerDownHandler, IPointerUp
         }
         foreach (var buildingTemplate in getPlanetBuildingList)
         {
-            selfTechnologyTree.planetBuildinglList.Add(buildingTemplate);
+            selfTechnologyTree.planetBuildingList.Add(buildingTemplate);
         }
         foreach (var postTechnology in postTechnologyList)
         {

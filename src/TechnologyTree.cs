@@ -9,7 +9,7 @@ public class TechnologyTree : MonoBehaviour
     public List<SkillTemplate> exploringTypeSkillList = new List<SkillTemplate>();
     public List<SkillTemplate> attackTypeSkillList = new List<SkillTemplate>();
     public List<SkillTemplate> unitTypeSkillList = new List<SkillTemplate>();
-    public List<PlanetBuildingTemplate> planetBuildinglList = new List<PlanetBuildingTemplate>();
+    public List<PlanetBuildingTemplate> planetBuildingList = new List<PlanetBuildingTemplate>();
     public List<TechnologyTemplate> developedTechnologyList = new List<TechnologyTemplate>();
     private void Awake()
     {

@@ -20,9 +20,9 @@ public class Tool
 
     public static void RpcUploadInfo(PhotonView targetPhotonView, string targetRpcMethod, string targetKey, object value)
     {
-        ExitGames.Client.Photon.Hashtable h = new ExitGames.Client.Photon.Hashtable();
-        h[targetKey] = value;
-        targetPhotonView.RPC(targetRpcMethod, RpcTarget.All, h);
+        ExitGames.Client.Photon.Hashtable changedProps = new ExitGames.Client.Photon.Hashtable();
+        changedProps[targetKey] = value;
+        targetPhotonView.RPC(targetRpcMethod, RpcTarget.All, changedProps);
     }
     public static MySqlConnection CreateMysqlConnection()
     {

@@ -22,9 +22,9 @@ public class WideExploreController : SkillEntity
             var distance = collision.transform.position - transform.position;
             var posFix = Screen.height * 0.3f * Vector3.Normalize(distance);
             var uiPoint = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f) + posFix;
-            var CanvasQuestReminder = Instantiate<WarningUIController>(warningUIPrefab, uiPoint, Quaternion.identity, PlayerController.playerPair[photonView.Owner].selfInterface.transform);
+            var warningUIController = Instantiate<WarningUIController>(warningUIPrefab, uiPoint, Quaternion.identity, PlayerController.playerPair[photonView.Owner].selfInterface.transform);
             
-            CanvasQuestReminder.distanceText.text = ((int)((distance).magnitude)).ToString() +"ly"; 
+            warningUIController.distanceText.text = ((int)((distance).magnitude)).ToString() +"ly"; 
         }
     }
 

@@ -45,7 +45,7 @@ public class SkillTests
         var host = Game();
         Assert.Equal((Color.green, Color.blue, Color.red), (Colour("Railgun"), Colour("ScoutDrone"), Colour("WideExplore")));
         Assert.Equal("RailgunSkill(Clone)", Assert.Single(Tree.attackTypeSkillList).name);
-        Assert.Contains(Tree.planetBuildinglList, b => b is MiningUpgrade);
+        Assert.Contains(Tree.planetBuildingList, b => b is MiningUpgrade);
 
         host.Execute("click ScoutDroneTechnology");
         Assert.Equal((true, Color.green, Color.blue), (Tech("ScoutDrone").isDeveloped, Colour("ScoutDrone"), Colour("WideExplore")));
@@ -65,12 +65,12 @@ public class SkillTests
         Assert.Equal(Color.blue, Colour("GammaRay"));
         host.Execute("click GammaRayTechnology");
         host.Execute("click RailgunTechnology"); // already developed: nothing more
-        Assert.Equal((Color.green, 2, 1), (Colour("GammaRay"), Tree.attackTypeSkillList.Count, Tree.planetBuildinglList.Count));
+        Assert.Equal((Color.green, 2, 1), (Colour("GammaRay"), Tree.attackTypeSkillList.Count, Tree.planetBuildingList.Count));
         Assert.Equal(new Vector3(200, -400, 0), Tree.attackTypeSkillList[1].transform.localPosition);
 
         foreach (var t in new[] { "ScoutDrone", "WideExplore", "PathfinderShip" }) host.Execute($"click {t}Technology");
         Assert.Equal(new Vector3(400, -200, 0), Tree.exploringTypeSkillList.Single(k => k is PathfinderShip).transform.localPosition);
-        Assert.Contains(Tree.planetBuildinglList, b => b is TechnologyUpgrade);
+        Assert.Contains(Tree.planetBuildingList, b => b is TechnologyUpgrade);
         Assert.Equal(6, Tree.developedTechnologyList.Count);
     }
 
