@@ -126,8 +126,7 @@ public class GameSceneManager : MonoBehaviourPunCallbacks
         {
             Vector2 circle= Random.insideUnitCircle * Random.Range(0, spawnGatekeeper.cameraRange);
             Vector3 spawnVector = new Vector3(x + circle.x, y + circle.y, 0);
-            GameObject spawnPlanet = PhotonNetwork.Instantiate("Planet", spawnVector, Quaternion.identity);
-            PlanetController spawnPlanetController = spawnPlanet.GetComponent<PlanetController>();
+            PhotonNetwork.Instantiate("Planet", spawnVector, Quaternion.identity);
         }        
 
     }

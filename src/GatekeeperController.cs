@@ -48,7 +48,7 @@ public class GatekeeperController : CharacterController
     public void ExecuteAction()
     {
 
-        Vector3 moveVector = (Vector3)selfPlayerController.inputVector * speed * Time.deltaTime;
+        Vector3 moveVector = selfPlayerController.inputVector * speed * Time.deltaTime;
 
         Vector3 selfPosition = new Vector3(transform.position.x, transform.position.y, characterCamera.transform.position.z);//calculate self position
 

@@ -31,7 +31,7 @@ public class MothershipController : CharacterController
 
     public void ExecuteAction()
     {
-        Vector3 moveVector = (Vector3)(selfPlayerController.inputVector * speed * Time.deltaTime);
+        Vector3 moveVector = selfPlayerController.inputVector * speed * Time.deltaTime;
 
         transform.position += moveVector;
     }

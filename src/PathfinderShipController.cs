@@ -26,7 +26,7 @@ public class PathfinderShipController : CharacterController
 
     public void ExecuteAction()
     {
-        Vector3 moveVector = (Vector3)(selfPlayerController.inputVector * speed * Time.deltaTime);
+        Vector3 moveVector = selfPlayerController.inputVector * speed * Time.deltaTime;
             
         transform.position += moveVector;
     }

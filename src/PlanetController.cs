@@ -57,8 +57,8 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
         if (photonView.IsMine)
         {
             size = UnityEngine.Random.Range(10, 1000);
-            metalCount = (int)((float)size * UnityEngine.Random.Range(0.5f, 3f));
-            gasCount = (int)((float)size * UnityEngine.Random.Range(0.1f, 0.5f));
+            metalCount = (int)(size * UnityEngine.Random.Range(0.5f, 3f));
+            gasCount = (int)(size * UnityEngine.Random.Range(0.1f, 0.5f));
             nuclearCount = UnityEngine.Random.Range(0, 10);
             hp = hpMax;
         }
@@ -68,8 +68,8 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
     {
         if (photonView.IsMine)
         {
-            planetAnimator.SetBool("DestroyMode", hp <= 0 ? true : false);
-            planetAnimator.SetBool("WarningMode", defendArmy > 0 ? true : false);
+            planetAnimator.SetBool("DestroyMode", hp <= 0);
+            planetAnimator.SetBool("WarningMode", defendArmy > 0);
 
             object nextOwner = "Local";
             float nextOwnerPower = 0;
@@ -105,7 +105,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
                 selfPlayerController = null;
         }
       
-        hpBar.transform.localScale = new Vector3((float)hp / (float)hpMax, 1, 1);
+        hpBar.transform.localScale = new Vector3((float)hp / hpMax, 1, 1);
 
         if (PlayerController.playerPair[PhotonNetwork.LocalPlayer].targetPlanet == this)
         {
@@ -136,9 +136,9 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
 
             if (ownerPlayer is Player)
             {
-                Tool.RpcUploadInfo(PlayerController.playerPair[(Player)ownerPlayer].photonView, "RpcPlayerChange",
+                Tool.RpcUploadInfo(PlayerController.playerPair[ownerPlayer].photonView, "RpcPlayerChange",
                                                                                            "metalCount",
-                                                                                           PlayerController.playerPair[(Player)ownerPlayer].metalCount);
+                                                                                           PlayerController.playerPair[ownerPlayer].metalCount);
             }
         }
     }

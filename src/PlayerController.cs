@@ -224,7 +224,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
 			{
 				//基础内容
 				planetHpText.text = "Hp:" + targetPlanet.hp + "/" + targetPlanet.hpMax;
-				planetHpBar.transform.localScale = new Vector3((float)targetPlanet.hp / (float)targetPlanet.hpMax, 1f, 1f);
+				planetHpBar.transform.localScale = new Vector3((float)targetPlanet.hp / targetPlanet.hpMax, 1f, 1f);
 
 				planetMetalCountText.text = "Metal:" + targetPlanet.metalCount;
 				planetGasCountText.text = "Gas:" + targetPlanet.gasCount;

@@ -38,7 +38,7 @@ public class ScoutDroneController : CharacterController
 
 			WarningUIController warningUIController = Instantiate(
 				warningUIPrefab, actPos, Quaternion.identity, PlayerController.playerPair[photonView.Owner].selfInterface.transform);
-			warningUIController.GetComponent<WarningUIController>().distanceText.text = ((int)direActPos.magnitude).ToString()+"ly";
+			warningUIController.distanceText.text = ((int)direActPos.magnitude).ToString()+"ly";
 		}
 	}
 

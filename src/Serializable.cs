@@ -26,8 +26,7 @@ public  static class Serializable
             var binForm = new BinaryFormatter();
             memStream.Write(arrBytes, 0, arrBytes.Length);
             memStream.Seek(0, SeekOrigin.Begin);
-            var obj = binForm.Deserialize(memStream);
-            return obj;
+            return binForm.Deserialize(memStream);
         }
     }
 

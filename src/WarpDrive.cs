@@ -49,7 +49,7 @@ public class WarpDrive : SkillTemplate
     {
         for (int i = 0; i < jumpInterval; i++)
         {
-            WarpShadowController warpShadowController = (WarpShadowController)PhotonNetwork.Instantiate("WarpShadow", selfPlayerController.selfCharacterObject.transform.position, Quaternion.identity, 0).GetComponent<WarpShadowController>();
+            WarpShadowController warpShadowController = PhotonNetwork.Instantiate("WarpShadow", selfPlayerController.selfCharacterObject.transform.position, Quaternion.identity, 0).GetComponent<WarpShadowController>();
             selfPlayerController.selfCharacterObject.transform.position +=  attackDirectionObject.transform.right * jumpDistance / jumpInterval;
             Tool.RpcUploadInfo(warpShadowController.photonView, "RpcCharacterChange", "SelfPlayer", selfPlayerController.selfPlayer);
             Tool.RpcUploadInfo(warpShadowController.photonView, "RpcCharacterChange", "SpriteName", selfPlayerController.selfCharacterController.GetComponent<SpriteRenderer>().sprite.name);

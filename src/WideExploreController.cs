@@ -24,7 +24,7 @@ public class WideExploreController : SkillEntity
             var uiPoint = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f) + posFix;
             var warningUIController = Instantiate<WarningUIController>(warningUIPrefab, uiPoint, Quaternion.identity, PlayerController.playerPair[photonView.Owner].selfInterface.transform);
             
-            warningUIController.distanceText.text = ((int)((distance).magnitude)).ToString() +"ly"; 
+            warningUIController.distanceText.text = ((int)distance.magnitude).ToString() +"ly"; 
         }
     }
 
