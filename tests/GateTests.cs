@@ -22,7 +22,7 @@ public class GateTests
         return PlayerController.playerPair[PhotonNetwork.PlayerList.Single(p => p.NickName == "bob")];
     }
 
-    // J16: a ship touching the closed gate repairs it; it opens, counts down, names who is near
+    // A ship touching the closed gate repairs it; it opens, counts down, names who is near
     [Fact]
     public void TouchingGateRepairsItOpensItAndNamesWinners()
     {
@@ -53,7 +53,7 @@ public class GateTests
         Assert.Contains("獲勝者:", Host.Show("Notice"));
     }
 
-    // J16 rule: a winner line per Photon player ("玩家:") or computer ("電腦:"), in order, once each
+    // A winner line per Photon player ("玩家:") or computer ("電腦:"), in order, once each
     [Fact]
     public void WinnerTextNamesPlayersAndComputersOnce()
     {
@@ -69,7 +69,7 @@ public class GateTests
         Assert.Equal("獲勝者:\n玩家:bob\n電腦:AIplayer:9\n玩家:a\n", Play.Me.noticeText.text);
     }
 
-    // J17: the AI's pathfinder explores, finds a ship near the gate, the gamma ray fires at it
+    // The AI's pathfinder explores, finds a ship near the gate, the gamma ray fires at it
     [Fact]
     public void AIExploresFindsShipAndShootsIt()
     {
@@ -108,7 +108,7 @@ public class GateTests
         Assert.Same(gate, AI.selfCharacterController);
     }
 
-    // J17 rule: skills cost metal; AIWarning aims from the gate even while the pathfinder is away
+    // Skills cost metal; AIWarning aims from the gate even while the pathfinder is away
     [Fact]
     public void AISkillsAimFromGateAndNeedMetal()
     {
@@ -136,7 +136,7 @@ public class GateTests
         }
     }
 
-    // J17 rule: the AI runs for the computer gatekeeper alone; a human gatekeeper's pathfinder that finds a ship fires nothing
+    // The AI runs for the computer gatekeeper alone; a human gatekeeper's pathfinder that finds a ship fires nothing
     [Fact]
     public void HumanGatekeepersFoundTargetFiresNothing()
     {
@@ -149,7 +149,7 @@ public class GateTests
         Assert.Equal((90, bob.hpMax), (Play.Me.metalCount, bob.hp));
     }
 
-    // J18: a remote player joins; its ship is its own, and the local railgun hits this copy
+    // A remote player joins; its ship is its own, and the local railgun hits this copy
     [Fact]
     public void RemotePlayerJoinsAndRailgunHitsIt()
     {
@@ -169,7 +169,7 @@ public class GateTests
         Assert.DoesNotContain(log, line => line.StartsWith("Error"));
     }
 
-    // J18 rule: a copy another player owns reads back, each send tick, what was written
+    // A copy another player owns reads back, each send tick, what was written
     [Fact]
     public void RemoteOwnedCopiesKeepWhatWasWritten()
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 public class HelperTests
 {
-    // J20: Serializable helpers and SerVector3
+    // Serializable helpers and SerVector3
     [Fact]
     public void ByteArrayRoundTripAndWrapToHash()
     {
@@ -47,7 +47,7 @@ public class HelperTests
         Assert.Equal((1.5f, -2f, 3f), (back.x, back.y, back.z));
     }
 
-    // J19: chat demo pieces
+    // Chat demo pieces
     [Fact]
     public void ChatShowsSelectedChannel()
     {

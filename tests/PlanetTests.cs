@@ -4,7 +4,7 @@ using Photon.Pun;
 using UnityEngine;
 using Xunit;
 
-// J7-J12: flying, planets and their panel, coexisting, breakdown, planet defence, planet management.
+// Flying, planets and their panel, coexisting, breakdown, planet defence, planet management.
 public class PlanetTests
 {
     static Vector3 Ship => Play.Me.selfCharacterObject.transform.position;

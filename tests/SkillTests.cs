@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J13-J15: technology tree, skill binding and tooltip, skills fired from input buttons.
+// Technology tree, skill binding and tooltip, skills fired from input buttons.
 public class SkillTests
 {
     static PlayerController Me => Play.Me;

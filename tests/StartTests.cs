@@ -5,7 +5,7 @@ using Photon.Pun;
 using UnityEngine;
 using Xunit;
 
-// J1-J6: accounts in MariaDB, log in, the test buttons, lobby, rooms and the game's setup.
+// Accounts in MariaDB, log in, the test buttons, lobby, rooms and the game's setup.
 public class StartTests
 {
     static string NewAccount() => "t" + Guid.NewGuid().ToString("N").Substring(0, 12);
